@@ -15,7 +15,6 @@ using Microsoft.Data.Sqlite;
 using ブックマークのまとめ.Models;
 using ブックマークのまとめ.Properties;
 using ControlzEx.Theming;
-using MahApps.Metro.Controls.Dialogs;
 using System.Windows.Threading;
 
 using System.Net.NetworkInformation;

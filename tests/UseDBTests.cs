@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Microsoft.Data.Sqlite;
+using Xunit;
+using ブックマークのまとめ.Models;
+
+namespace BookmarkSearcher.Tests;
+
+/// <summary>
+/// Each test gets a fresh roaming AppData folder (XDG_CONFIG_HOME), so no real MyBookmarks.db is touched.
+/// </summary>
+public sealed class UseDBTests : IDisposable
+{
+    const int Chrome = 0, Edge = 1;
+    readonly string folder = Path.Combine(Path.GetTempPath(), "bookmarks-" + Guid.NewGuid().ToString("N"));
+
+    public UseDBTests()
+    {
+        // The folder must exist for ApplicationData to resolve to it; UseDB's "\BookmarkSearcher"
+        // paths then stay inside the temporary folder.
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(folder, "config")).FullName);
+    }
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(folder, recursive: true);
+    }
+
+    [Fact]
+    public void HeartIsSetPerBrowserAndTakenOff()
+    {
+        new UseDB().HeartChecked(Chrome, 5);
+        Assert.Equal(1, new UseDB().CheckHeart(Chrome, 5));
+        Assert.Equal(0, new UseDB().CheckHeart(Edge, 5));
+
+        new UseDB().HeartUnChecked(Chrome, 5);
+        Assert.Equal(0, new UseDB().CheckHeart(Chrome, 5));
+    }
+}
