@@ -172,6 +172,9 @@ namespace ブックマークのまとめ
 					}
 					resultList.Add(bookmar);
 				}
+				// DB_Heart holds the shown browser's bookmarks once, for ハート一覧 (CollectHeart).
+				new UseDB().DropDB_Heart();
+				new UseDB().ブックマークのデータベースへの登録(BrowserType, resultList);
 			}
 			catch
 			{
@@ -214,6 +217,9 @@ namespace ブックマークのまとめ
 					}
 					resultList.Add(bookmar);
 				}
+				// DB_Heart holds the shown browser's bookmarks once, for ハート一覧 (CollectHeart).
+				new UseDB().DropDB_Heart();
+				new UseDB().ブックマークのデータベースへの登録(BrowserType, resultList);
 
 
 

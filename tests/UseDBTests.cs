@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using Xunit;
@@ -36,5 +37,26 @@ public sealed class UseDBTests : IDisposable
 
         new UseDB().HeartUnChecked(Chrome, 5);
         Assert.Equal(0, new UseDB().CheckHeart(Chrome, 5));
+    }
+
+    [Fact]
+    public void HeartsListHoldsTheHeartedBookmarkOnceAfterEachReload()
+    {
+        var bookmarks = new List<Bookmark>
+        {
+            new() { Id = 1, Name = "Alpha", Url = "https://alpha.example/" },
+            new() { Id = 2, Name = "Beta", Url = "https://beta.example/" },
+        };
+        new UseDB().HeartChecked(Chrome, 2);
+
+        for (int reload = 0; reload < 2; reload++)
+        {
+            // As Page1.ReloadChrome writes DB_Heart.
+            new UseDB().DropDB_Heart();
+            new UseDB().ブックマークのデータベースへの登録(Chrome, bookmarks);
+
+            Bookmark heart = Assert.Single(new UseDB().CollectHeart(Chrome));
+            Assert.Equal((2, "Beta", "https://beta.example/"), (heart.Id, heart.Name, heart.Url));
+        }
     }
 }
