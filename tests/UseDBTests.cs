@@ -59,4 +59,18 @@ public sealed class UseDBTests : IDisposable
             Assert.Equal((2, "Beta", "https://beta.example/"), (heart.Id, heart.Name, heart.Url));
         }
     }
+
+    [Fact]
+    public void HeartsAndBookmarksAreReadForTheAskedBrowserOnly()
+    {
+        // The same Id in both browsers, hearted in Chrome only.
+        new UseDB().ブックマークのデータベースへの登録(Chrome, new List<Bookmark> { new() { Id = 1, Name = "Chrome page", Url = "https://c.example/" } });
+        new UseDB().ブックマークのデータベースへの登録(Edge, new List<Bookmark> { new() { Id = 1, Name = "Edge page", Url = "https://e.example/" } });
+        new UseDB().HeartChecked(Chrome, 1);
+
+        Assert.Equal("Chrome page", Assert.Single(new UseDB().CollectHeart(Chrome)).Name);
+
+        Bookmark edge = Assert.Single(new UseDB().ブックマークの読み出し(Edge, new List<Bookmark>()));
+        Assert.Equal(("Edge page", 0), (edge.Name, edge.Heart));
+    }
 }

@@ -96,7 +96,7 @@ namespace ブックマークのまとめ.Models
                                             "DB_OnlyHeart.Heart " +
                                             " From DB_Heart " +
                                             "Left Join DB_OnlyHeart " +
-                                            " On DB_Heart.Id = DB_OnlyHeart.Id " +
+                                            " On DB_Heart.Id = DB_OnlyHeart.Id And DB_Heart.BrowserType = DB_OnlyHeart.BrowserType " +
                                             " Where DB_OnlyHeart.Heart = 1 And " +
                                             " DB_OnlyHeart.BrowserType = " + BrowserType.ToString() + ";";
 
@@ -207,13 +207,12 @@ namespace ブックマークのまとめ.Models
 
                 using (var myCommand = myConnection.CreateCommand())
                 {
-                    // The BrowserType test is in the On clause, not Where, so rows for every
-                    // browser are returned; only the join is narrowed, and other browsers' rows
-                    // come back with a null Heart (read as 0). The bookmarks argument is not used.
+                    // Only the given browser's rows, each with its own browser's mark; a null
+                    // Heart (no mark) is read as 0. The bookmarks argument is not used.
                     myCommand.CommandText = "Select DB_Heart.BrowserType,DB_Heart.Id,DB_Heart.Name,DB_Heart.Url,DB_OnlyHeart.Heart " +
                                             "From DB_Heart " +
-                                            "Left Join DB_OnlyHeart On DB_Heart.Id = DB_OnlyHeart.Id " +
-                                            " And DB_Heart.BrowserType = " + BrowserType.ToString() + ";";
+                                            "Left Join DB_OnlyHeart On DB_Heart.Id = DB_OnlyHeart.Id And DB_Heart.BrowserType = DB_OnlyHeart.BrowserType " +
+                                            " Where DB_Heart.BrowserType = " + BrowserType.ToString() + ";";
 
                     var myReader = myCommand.ExecuteReader();
 
@@ -270,9 +269,7 @@ namespace ブックマークのまとめ.Models
 
             foreach (var item in bookmarks)
             {
-                // Single quotes in the name are turned into double quotes before storing, e.g.
-                // it's becomes it"s.
-                string _wk = item.Name.Replace("'", "\"");  //シングルコテーションをダブルコテーションへ
+                string _wk = item.Name;
                 myCommand.CommandText = "Insert Into DB_Heart(BrowserType,Id,Name,Url,Heart) Values (" +
                                         BrowserType.ToString() + "," + item.Id.ToString() + ",$name,$url," + item.Heart.ToString() + ");";
                 myCommand.Parameters.Clear();
