@@ -72,9 +72,9 @@ namespace ブックマークのまとめ
 
 			UseDB UseDB = new UseDB();
 			// Startup always loads Chrome, whatever the toggle shows.
-			ObservableCollection<Bookmark> resultsObsert = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
+			ObservableCollection<Bookmark> loadedBookmarks = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
 			ObservableCollection<Bookmark> bookmarksLocal = new ObservableCollection<Bookmark>();
-			foreach (Bookmark bookmark in resultsObsert)
+			foreach (Bookmark bookmark in loadedBookmarks)
 			{
 				bookmarksLocal.Add(bookmark);
 			}
@@ -102,12 +102,12 @@ namespace ブックマークのまとめ
 		private void ReloadButton_Click(object sender, RoutedEventArgs e)
 		{
 			ObservableCollection<Bookmark> bookmarksLocal = new ObservableCollection<Bookmark>();
-			ObservableCollection<Bookmark> resultsObsert = new ObservableCollection<Bookmark>();
+			ObservableCollection<Bookmark> loadedBookmarks = new ObservableCollection<Bookmark>();
 			if (!EdgeToggleSwitch.IsOn)
 			{
 				try
 				{
-					resultsObsert = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
+					loadedBookmarks = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
 				}
 				catch
 				{
@@ -117,14 +117,14 @@ namespace ブックマークのまとめ
 			{
 				try
 				{
-					resultsObsert = ReloadEdge((int)Page1.EnumBrowserType.Edge);
+					loadedBookmarks = ReloadEdge((int)Page1.EnumBrowserType.Edge);
 				}
 				catch
 				{
 				}
 			}
 
-			foreach (Bookmark bookmark in resultsObsert)
+			foreach (Bookmark bookmark in loadedBookmarks)
 			{
 				bookmarksLocal.Add(bookmark);
 			}
@@ -153,24 +153,24 @@ namespace ブックマークのまとめ
 
 				// Any exception while parsing (for example a non-numeric id) is caught below, and
 				// an empty collection is returned instead of a partial one.
-				List<Bookmark> Global_bookmarksListSort = Global_bookmarksChrome.Select(b => b).Distinct().ToList();
+				List<Bookmark> sortedBookmarks = Global_bookmarksChrome.Select(b => b).Distinct().ToList();
 				// string.Compare is culture-sensitive, so the order follows the current culture
 				// rather than ordinal code points.
-				Global_bookmarksListSort.Sort((a, b) => string.Compare(a.Name, b.Name));
+				sortedBookmarks.Sort((a, b) => string.Compare(a.Name, b.Name));
 
 
 
-				foreach (var bookmar in Global_bookmarksListSort)
+				foreach (var bookmark in sortedBookmarks)
 				{
-					if (bookmar.Heart == 1)
+					if (bookmark.Heart == 1)
 					{
-						bookmar.HeartImage = Red_Heart_Image;
+						bookmark.HeartImage = Red_Heart_Image;
 					}
 					else
 					{
-						bookmar.HeartImage = White_Heart_Image;
+						bookmark.HeartImage = White_Heart_Image;
 					}
-					resultList.Add(bookmar);
+					resultList.Add(bookmark);
 				}
 				// DB_Heart holds the shown browser's bookmarks once, for ハート一覧 (CollectHeart).
 				new UseDB().DropDB_Heart();
@@ -201,21 +201,21 @@ namespace ブックマークのまとめ
 				再帰解析(3);
 
 
-				List<Bookmark> Global_bookmarksListSort = Global_bookmarksEdge.Select(b => b).Distinct().ToList();
-				Global_bookmarksListSort.Sort((a, b) => string.Compare(a.Name, b.Name));
+				List<Bookmark> sortedBookmarks = Global_bookmarksEdge.Select(b => b).Distinct().ToList();
+				sortedBookmarks.Sort((a, b) => string.Compare(a.Name, b.Name));
 
 
-				foreach (var bookmar in Global_bookmarksListSort)
+				foreach (var bookmark in sortedBookmarks)
 				{
-					if (bookmar.Heart == 1)
+					if (bookmark.Heart == 1)
 					{
-						bookmar.HeartImage = Red_Heart_Image;
+						bookmark.HeartImage = Red_Heart_Image;
 					}
 					else
 					{
-						bookmar.HeartImage = White_Heart_Image;
+						bookmark.HeartImage = White_Heart_Image;
 					}
-					resultList.Add(bookmar);
+					resultList.Add(bookmark);
 				}
 				// DB_Heart holds the shown browser's bookmarks once, for ハート一覧 (CollectHeart).
 				new UseDB().DropDB_Heart();
@@ -239,13 +239,13 @@ namespace ブックマークのまとめ
 		private void SearchButton_Click(object sender, RoutedEventArgs e)
 		{
 
-			ObservableCollection<Bookmark> resultsObsert = new ObservableCollection<Bookmark>();
+			ObservableCollection<Bookmark> loadedBookmarks = new ObservableCollection<Bookmark>();
 			if (!EdgeToggleSwitch.IsOn)
 			{
 				try
 				{
 					outputFile = outputFileChrome;
-					resultsObsert = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
+					loadedBookmarks = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
 				}
 				catch
 				{
@@ -256,7 +256,7 @@ namespace ブックマークのまとめ
 				try
 				{
 					outputFile = outputFileEdge;
-					resultsObsert = ReloadEdge((int)Page1.EnumBrowserType.Edge);
+					loadedBookmarks = ReloadEdge((int)Page1.EnumBrowserType.Edge);
 				}
 				catch
 				{
@@ -264,15 +264,15 @@ namespace ブックマークのまとめ
 			}
 
 			//ハート表示
-			foreach (var bookmar in resultsObsert)
+			foreach (var bookmark in loadedBookmarks)
 			{
-				if (bookmar.Heart == 1)
+				if (bookmark.Heart == 1)
 				{
-					bookmar.HeartImage = Red_Heart_Image;
+					bookmark.HeartImage = Red_Heart_Image;
 				}
 				else
 				{
-					bookmar.HeartImage = White_Heart_Image;
+					bookmark.HeartImage = White_Heart_Image;
 				}
 			}
 
@@ -288,11 +288,11 @@ namespace ブックマークのまとめ
 			// An empty box yields exactly one empty word, which means "show everything".
 			if (検索データ.Length == 1 && 検索データ[0] == "")
 			{
-				resultList = resultsObsert;
+				resultList = loadedBookmarks;
 			}
 			else
 			{
-				resultList = 検索データ代入(resultsObsert, 検索データ);
+				resultList = 検索データ代入(loadedBookmarks, 検索データ);
 			}
 
 			ObservableCollection<Bookmark> resultsObservable = new ObservableCollection<Bookmark>();
@@ -309,27 +309,27 @@ namespace ブックマークのまとめ
 		/// </summary>
 		private ObservableCollection<Bookmark> 検索データ代入(ObservableCollection<Bookmark> resultList, string[] 検索データ)
 		{
-			List<Bookmark> resultsObsertSearched = new List<Bookmark>();
+			List<Bookmark> searchedBookmarks = new List<Bookmark>();
 			List<Bookmark> 引っ掛かり = resultList.ToList();
 			foreach (string word in 検索データ)
 			{
 				引っ掛かり = 引っ掛かり.Where(a => a.Name.ToLower().Contains(word)).ToList();
 			}
-			foreach (var bookmar in 引っ掛かり)
+			foreach (var bookmark in 引っ掛かり)
 			{
-				if (bookmar.Heart == 1)
+				if (bookmark.Heart == 1)
 				{
-					bookmar.HeartImage = Red_Heart_Image;
+					bookmark.HeartImage = Red_Heart_Image;
 				}
 				else
 				{
-					bookmar.HeartImage = White_Heart_Image;
+					bookmark.HeartImage = White_Heart_Image;
 				}
-				resultsObsertSearched.Add(bookmar);
+				searchedBookmarks.Add(bookmark);
 			}
 
 			ObservableCollection<Bookmark> resultsObservable = new ObservableCollection<Bookmark>();
-			foreach (Bookmark resultbookmark in resultsObsertSearched) { resultsObservable.Add(resultbookmark); }
+			foreach (Bookmark resultbookmark in searchedBookmarks) { resultsObservable.Add(resultbookmark); }
 			return resultsObservable;
 		}
 
@@ -380,17 +380,17 @@ namespace ブックマークのまとめ
 				for (int i = 0; i < jtokenlength; i++)
 				{
 					JToken childToken = jtoken["children"][i];
-					JObject jocishield = JObject.Parse(childToken.ToString());
+					JObject childObject = JObject.Parse(childToken.ToString());
 					if (jtokenlength == 0) { break; }
-					if (jocishield["type"].ToString() == "url")
+					if (childObject["type"].ToString() == "url")
 					{
 						// Heart is always 0 here; the stored favourite state is applied later by
 						// ハートの反映.
 						Bookmark oneBookmark = new Bookmark
 						{
-							Id = int.Parse((jocishield["id"]).ToString()),
-							Name = (jocishield["name"]).ToString(),
-							Url = (jocishield["url"]).ToString(),
+							Id = int.Parse((childObject["id"]).ToString()),
+							Name = (childObject["name"]).ToString(),
+							Url = (childObject["url"]).ToString(),
 							Heart = 0,
 							HeartImage = null
 						};
@@ -417,15 +417,15 @@ namespace ブックマークのまとめ
 				for (int i = 0; i < jtokenlength; i++)
 				{
 					JToken childToken = jtoken["children"][i];
-					JObject jocishield = JObject.Parse(childToken.ToString());
+					JObject childObject = JObject.Parse(childToken.ToString());
 					if (jtokenlength == 0) { break; }
-					if (jocishield["type"].ToString() == "url")
+					if (childObject["type"].ToString() == "url")
 					{
 						Bookmark oneBookmark = new Bookmark
 						{
-							Id = int.Parse((jocishield["id"]).ToString()),
-							Name = (jocishield["name"]).ToString(),
-							Url = (jocishield["url"]).ToString(),
+							Id = int.Parse((childObject["id"]).ToString()),
+							Name = (childObject["name"]).ToString(),
+							Url = (childObject["url"]).ToString(),
 							Heart = 0,
 							HeartImage = null
 						};
@@ -512,7 +512,7 @@ namespace ブックマークのまとめ
 			//現在のリスト
 			var newitems = ResultsListView.ItemsSource as IList<Bookmark>;
 
-			List<Bookmark> RELOAD_Reultadooru = new List<Bookmark>();
+			List<Bookmark> updatedBookmarks = new List<Bookmark>();
 
 
 			foreach (var bookmark in newitems)
@@ -525,18 +525,18 @@ namespace ブックマークのまとめ
 						{
 							bookmark.Heart = 1;
 							bookmark.HeartImage = Red_Heart_Image;
-							RELOAD_Reultadooru.Add(bookmark);
+							updatedBookmarks.Add(bookmark);
 						}
 						else
 						{
 							bookmark.Heart = 0;
 							bookmark.HeartImage = White_Heart_Image;
-							RELOAD_Reultadooru.Add(bookmark);
+							updatedBookmarks.Add(bookmark);
 						}
 					}
 					else
 					{
-						RELOAD_Reultadooru.Add(bookmark);
+						updatedBookmarks.Add(bookmark);
 					}
 				}
 				catch
@@ -632,22 +632,22 @@ namespace ブックマークのまとめ
 			{
 				BrowserType = (int)EnumBrowserType.Edge;
 			}
-			List<Bookmark> Reltadooru = new List<Bookmark>();
-			ObservableCollection<Bookmark> resultsObsert = new ObservableCollection<Bookmark>();
+			List<Bookmark> hearts = new List<Bookmark>();
+			ObservableCollection<Bookmark> loadedBookmarks = new ObservableCollection<Bookmark>();
 			try
 			{
-				Reltadooru = new UseDB().CollectHeart(BrowserType);
-				foreach (var bookmark in Reltadooru)
+				hearts = new UseDB().CollectHeart(BrowserType);
+				foreach (var bookmark in hearts)
 				{
-					resultsObsert.Add(bookmark);
+					loadedBookmarks.Add(bookmark);
 				}
 			}
 			catch { }
 
 			// This is replaced immediately by the collection that ハートの反映 builds from the same
 			// items.
-			ResultsListView.ItemsSource = Reltadooru;
-			ハートの反映(resultsObsert);   /*ハートの現在地反映*/
+			ResultsListView.ItemsSource = hearts;
+			ハートの反映(loadedBookmarks);   /*ハートの現在地反映*/
 		}
 
 
