@@ -112,15 +112,15 @@ namespace ブックマークのまとめ.Models
                         string _url = myReader.GetString(3);        //URL
                         // A null Heart column makes GetInt32 throw, so the catch turns a missing
                         // mark into 0.
-                        int _offset = 0;
+                        int _heart = 0;
 
                         try
                         {
-                            _offset = myReader.GetInt32(4);         //ハートから
+                            _heart = myReader.GetInt32(4);          //ハートから
                         }
                         catch
                         {
-                            _offset = 0;
+                            _heart = 0;
 
                         }
 
@@ -131,7 +131,7 @@ namespace ブックマークのまとめ.Models
                             Id = _id,
                             Name = _name,
                             Url = _url,
-                            Heart = _offset
+                            Heart = _heart
                         };
                         AllData.Add(_bkdata);
                     }
@@ -224,11 +224,11 @@ namespace ブックマークのまとめ.Models
                         string _name = myReader.GetString(2);       //ブックマークの名前
                         string _url = myReader.GetString(3);        //URL
                         // Stays 0 when Heart is null, because the empty catch leaves it unchanged.
-                        int _offset = 0;
+                        int _heart = 0;
 
                         try
                         {
-                            _offset = myReader.GetInt32(4);         //ハートから
+                            _heart = myReader.GetInt32(4);          //ハートから
                         }
                         catch
                         {
@@ -242,7 +242,7 @@ namespace ブックマークのまとめ.Models
                             Id = _id,
                             Name = _name,
                             Url = _url,
-                            Heart = _offset
+                            Heart = _heart
                         };
                         AllData.Add(_bkdata);
                     }
@@ -269,11 +269,10 @@ namespace ブックマークのまとめ.Models
 
             foreach (var item in bookmarks)
             {
-                string _wk = item.Name;
                 myCommand.CommandText = "Insert Into DB_Heart(BrowserType,Id,Name,Url,Heart) Values (" +
                                         BrowserType.ToString() + "," + item.Id.ToString() + ",$name,$url," + item.Heart.ToString() + ");";
                 myCommand.Parameters.Clear();
-                myCommand.Parameters.AddWithValue("$name", _wk);
+                myCommand.Parameters.AddWithValue("$name", item.Name);
                 // Url is Not Null in the table, so a null Url is stored as an empty string.
                 myCommand.Parameters.AddWithValue("$url", item.Url ?? string.Empty);
 
@@ -338,7 +337,7 @@ namespace ブックマークのまとめ.Models
         /// <returns>ハートの値（無ければ0）</returns>
         public int CheckHeart(int BrowserType, int id)
         {
-            int iout = 0;
+            int heart = 0;
             using (var myConnection = new SqliteConnection("Data Source=" + myDataSource))
             {
                 myConnection.Open();
@@ -352,12 +351,12 @@ namespace ブックマークのまとめ.Models
                     // stays 0.
                     while (myReader.Read())
                     {
-                        iout = myReader.GetInt32(0);
+                        heart = myReader.GetInt32(0);
                     }
                 }
                 myConnection.Close();
             }
-            return iout;
+            return heart;
         }
 
         #endregion
