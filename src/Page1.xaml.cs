@@ -70,7 +70,7 @@ namespace ブックマークのまとめ
 			Red_Heart_Image = new BitmapImage(new Uri(@"../Images/red_heart.png", UriKind.Relative));
 			White_Heart_Image = new BitmapImage(new Uri(@"../Images/white_heart.png", UriKind.Relative));
 
-			UseDB UseDB = new UseDB();
+			new UseDB();   // Creates the database folder and tables.
 			// Startup always loads Chrome, whatever the toggle shows.
 			ObservableCollection<Bookmark> loadedBookmarks = ReloadChrome((int)Page1.EnumBrowserType.Chrome);
 			ObservableCollection<Bookmark> bookmarksLocal = new ObservableCollection<Bookmark>();
@@ -137,7 +137,6 @@ namespace ブックマークのまとめ
 		private ObservableCollection<Bookmark> ReloadChrome(int BrowserType)
 		{
 			List<Bookmark> resultList = new List<Bookmark>();
-			List<Bookmark> resultListSort = new List<Bookmark>();
 			ObservableCollection<Bookmark> resultsObservable;
 
 			try
@@ -189,7 +188,6 @@ namespace ブックマークのまとめ
 		private ObservableCollection<Bookmark> ReloadEdge(int BrowserType)
 		{
 			List<Bookmark> resultList = new List<Bookmark>();
-			List<Bookmark> resultListSort = new List<Bookmark>();
 			ObservableCollection<Bookmark> resultsObservable;
 
 			try
@@ -711,8 +709,6 @@ namespace ブックマークのまとめ
 		/// </summary>
 		private void ナイトモードSwitch_Toggled(object sender, RoutedEventArgs e)
 		{
-			var theme = ThemeManager.Current;
-
 			if (ナイトモードSwitch.IsOn)
 			{
 				ThemeManager.Current.ChangeThemeBaseColor(System.Windows.Application.Current, "Dark");
